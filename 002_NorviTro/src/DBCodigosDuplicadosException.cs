@@ -1,0 +1,13 @@
+namespace NorviTro
+{
+    public class DBCodigosDuplicadosException : MIROVANMediadoresException
+    {
+        public DBCodigosDuplicadosException(string message, string mensagemSecundaria)
+            : base(message)
+        {
+            // mensagemControladaSecundaria comes from MIROVANMediadoresException, whose code is
+            // not shown.
+            this.mensagemControladaSecundaria = mensagemSecundaria;
+        }
+    }
+}
