@@ -78,7 +78,7 @@ namespace ActualizadorGis
 			else
 				ficheiroDestino = _destino;
 
-			if (executionMode == TasqueExecutionModeEnum.Validar)
+			if (executionMode == TasqueExecutionModeEnum.Verificar)
 			{
 				if (!File.Exists(_origem))
 				{

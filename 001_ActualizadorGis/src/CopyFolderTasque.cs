@@ -55,7 +55,7 @@ namespace ActualizadorGis
 		protected override TasqueResultEnum ExecutarTasque(ITasqueExecutionInfo executionInfo, TasqueExecutionModeEnum executionMode, out string log)
 		{
 			log = "";
-			if (executionMode == TasqueExecutionModeEnum.Validar)
+			if (executionMode == TasqueExecutionModeEnum.Verificar)
 			{
 				if (!Directory.Exists(_origem))
 				{

@@ -63,7 +63,7 @@ namespace ActualizadorGis
 			log = "";
 			// Validation only checks that the URL responds. Real mode downloads to _pathDestino,
 			// which must be a full file path for WebClient.DownloadFile and not a folder.
-			if (executionMode == TasqueExecutionModeEnum.Validar)
+			if (executionMode == TasqueExecutionModeEnum.Verificar)
 			{
 				WebHelper.TestaUrl(_url);
 			}

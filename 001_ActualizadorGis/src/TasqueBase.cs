@@ -58,9 +58,9 @@ namespace ActualizadorGis
 		public virtual HReportElement HResultado()
 		{
 			var hbrRoot = new HReportElement();
-			hbrRoot.AddChild(HReportBlockTypes.HReportBlockRelatorioLista, Descricao)
-				.AddChild(HReportBlockTypes.HReportBlockRelatorioListaItem)
-				.AppendText(HReportTextTypes.HReportTextTypeLiteral, ExecutionResultInfo.Result == TasqueResultEnum.Falhou ? HReportStyles.HReportStyleWarningText : HReportStyles.HReportStyleRegularText, ExecutionResultInfo.ToString())
+			hbrRoot.AddChild(HReportBlockTypes.ul, Descricao)
+				.AddChild(HReportBlockTypes.li)
+				.AppendText(HReportTextTypes.none, ExecutionResultInfo.Result == TasqueResultEnum.Falhou ? HReportStyles.text_error : HReportStyles.none, ExecutionResultInfo.ToString())
 				.AppendText(String.Format(" [{0:n}]", ExecutionResultInfo.Tempo.TotalSeconds));
 			return hbrRoot;
 		}

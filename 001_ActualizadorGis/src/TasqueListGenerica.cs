@@ -161,7 +161,7 @@ namespace ActualizadorGis
 
             if (listaTasques.Count > 0)
             {
-                HReportElement children = tasqueElement.AddChild(HReportBlockTypes.Children);
+                HReportElement children = tasqueElement.AddChild(HReportBlockTypes.div);
                 foreach (ITasque k in listaTasques)
                 {
                     children.AddChild(k.HResultado());

@@ -98,7 +98,7 @@ namespace ActualizadorGis
 		protected override TasqueResultEnum ExecutarTasque(ITasqueExecutionInfo executionInfo, TasqueExecutionModeEnum executionMode, out string log)
 		{
 			log = "";
-			if (executionMode == TasqueExecutionModeEnum.Validar)
+			if (executionMode == TasqueExecutionModeEnum.Verificar)
 			{
 				if (!File.Exists(_ficheiro))
 				{

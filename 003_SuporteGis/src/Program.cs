@@ -104,7 +104,7 @@ namespace SuporteGis {
                     ApplicationDeployment.CurrentDeployment.ActivationUri != null) {
 
                 run = QueryString.TryParse(ApplicationDeployment.CurrentDeployment.ActivationUri.Query,
-                    ref user, ref instInfo);
+                    out user, out instInfo);
             }
 
             if (!run)

@@ -61,8 +61,13 @@ namespace SuporteGis.MiteNix
 
         public void MostraRelatorio()
         {
+            NorviTro.HReportForm.ShowForm(Relatorio());
+        }
+
+        public NorviTro.HReport Relatorio()
+        {
             NorviTro.HReport report = new NorviTro.HReport(String.Format("Informação de instalação {0} - {1}", Program.InstInfo.Servidor, Program.InstInfo.BDPrincipal), Encoding.UTF8);
-            NorviTro.HReportElement style = new NorviTro.HReportElement("style", "", NorviTro.HReportStyles.None);
+            NorviTro.HReportElement style = new NorviTro.HReportElement("style", "", NorviTro.HReportStyles.none);
             style.SetAttribute("type", "text/css");
             style.Text = ".hreport_tablerecord table {width:auto;}";
             report.Head.AddChild(style);
@@ -92,7 +97,7 @@ namespace SuporteGis.MiteNix
             // Program.InstInfo.Carteiras.
             foreach (InfoUmaCarteira info in this.listaCarteiras)
                 report.Body.AddChild(info.Relatorio());
-            NorviTro.HReportForm.ShowForm(report);
+            return report;
         }
     }
 }

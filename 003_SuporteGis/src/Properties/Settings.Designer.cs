@@ -21,5 +21,14 @@ namespace SuporteGis.Properties {
                 return ((string)(this["GIS_8_00ConnectionString"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8000/CheckGIS.SQL")]
+        public string UrlCheckGIS {
+            get {
+                return ((string)(this["UrlCheckGIS"]));
+            }
+        }
     }
 }
