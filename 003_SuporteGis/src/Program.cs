@@ -62,7 +62,11 @@ namespace SuporteGis {
                 Application.Run(new FormPrincipal());
             }
 
-            Puff();
+            try {
+                Puff();
+            } catch (Exception ex) {
+                ExceptionHandler.Mostrar(ex);
+            }
         }
 
         private static void Puff() {

@@ -3,6 +3,7 @@
 // db..table, master..sysdatabases, sysobjects/sysindexes, @@ variables, TOP, IDENTITY, N'').
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -215,6 +216,7 @@ namespace SqlServerStandIn
 
         private void SendResultSet(SqliteDataReader r, string sql, TokenWriter w)
         {
+            DataTable schema = r.GetSchemaTable();
             List<object[]> rows = new List<object[]>();
             if (!fmtOnly)
                 while (r.Read())
@@ -228,8 +230,7 @@ namespace SqlServerStandIn
             List<Column> cols = new List<Column>();
             for (int i = 0; i < r.FieldCount; i++)
             {
-                string decl = "";
-                try { decl = r.GetDataTypeName(i); } catch (Exception) { }
+                string decl = true.Equals(schema.Rows[i]["IsExpression"]) ? "" : Convert.ToString(schema.Rows[i]["DataTypeName"]);
                 Column c = TypeOf(decl, rows.Select(v => v[i]));
                 c.Name = r.GetName(i);
                 cols.Add(c);
@@ -254,14 +255,13 @@ namespace SqlServerStandIn
         {
             Column c = new Column { Type = TdsType.NVarChar };
             string t = Regex.Replace(decl ?? "", @"\s*\(.*$", "").Trim().ToLowerInvariant();
-            Match scale = Regex.Match(decl ?? "", @",\s*(\d+)\s*\)");
             switch (t)
             {
                 case "int": case "integer": case "smallint": case "tinyint": c.Type = TdsType.IntN; c.Size = 4; break;
                 case "bigint": c.Type = TdsType.IntN; c.Size = 8; break;
                 case "bit": c.Type = TdsType.BitN; break;
                 case "float": case "real": case "double": c.Type = TdsType.FltN; break;
-                case "decimal": case "numeric": c.Type = TdsType.DecimalN; c.Scale = (byte)(scale.Success ? int.Parse(scale.Groups[1].Value) : 0); break;
+                case "decimal": case "numeric": c.Type = TdsType.DecimalN; c.Scale = (byte)values.Select(Decimals).DefaultIfEmpty(0).Max(); break;
                 case "money": case "smallmoney": c.Type = TdsType.DecimalN; c.Scale = 4; break;
                 case "datetime": case "smalldatetime": case "date": case "datetime2": c.Type = TdsType.DateTimeN; break;
                 case "":
@@ -279,6 +279,14 @@ namespace SqlServerStandIn
             if (!values.All(v => TokenWriter.Fits(c, v)))
                 c.Type = TdsType.NVarChar;
             return c;
+        }
+
+        /// <summary>Decimal places of a value (the declared scale is not kept by SQLite's reader).</summary>
+        private static int Decimals(object v)
+        {
+            string s = Convert.ToString(v is double d ? d.ToString("R", CultureInfo.InvariantCulture) : v, CultureInfo.InvariantCulture) ?? "";
+            int dot = s.IndexOf('.');
+            return dot < 0 || s.Contains('E') ? 0 : Math.Min(s.Length - dot - 1, 8);
         }
 
         private void MarkKeys(string table, List<Column> cols)
