@@ -226,3 +226,26 @@ namespace SuporteGis.Tests
         }
     }
 }
+
+namespace SuporteGis.Tests
+{
+    public class IniFileNameTests
+    {
+        [Fact]
+        public void LeSeccoesChavesEValores()
+        {
+            string ini = Path.Combine(Ajuda.PastaTemp(), "gis.ini");
+            File.WriteAllText(ini, "; configuração\n[Geral]\nServidor = localhost\nBD=\"GIS_8_00\"\n\n[Carteiras]\nC1=GIS_CART1\nC2=GIS_CART2\n");
+            INI.IniFileName f = new INI.IniFileName(ini);
+
+            Assert.Equal(new[] { "Geral", "Carteiras" }, f.GetSectionNames());
+            Assert.Equal(new[] { "C1", "C2" }, f.GetEntryNames("carteiras"));
+            Assert.Equal("localhost", f.GetEntryValue("Geral", "servidor"));
+            Assert.Equal("GIS_8_00", f.GetEntryValue("Geral", "BD"));
+            Assert.Equal("", f.GetEntryValue("Geral", "Nada"));
+            string longo = new string('x', 600);
+            File.AppendAllText(ini, "Longo=" + longo + "\n");
+            Assert.Equal(longo, f.GetEntryValue("Carteiras", "Longo"));
+        }
+    }
+}
