@@ -5,8 +5,7 @@ namespace NorviTro
         public DBCodigosDuplicadosException(string message, string mensagemSecundaria)
             : base(message)
         {
-            // mensagemControladaSecundaria comes from MIROVANMediadoresException, whose code is
-            // not shown.
+            // mensagemControladaSecundaria comes from MIROVANMediadoresException.
             this.mensagemControladaSecundaria = mensagemSecundaria;
         }
     }

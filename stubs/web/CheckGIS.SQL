@@ -1,4 +1,4 @@
--- CheckGIS.SQL: verificação rápida da carteira escolhida (servidor, bases de dados, tabelas)
+-- Stand-in for the download server's CheckGIS.SQL (stubs/web): a plain check of the chosen portfolio (server, databases, tables)
 PRINT 'CheckGIS: início da verificação'
 SELECT @@SERVERNAME AS servidor, @@VERSION AS versao,
   (SELECT COUNT(*) FROM master..sysdatabases) AS bases_de_dados,
