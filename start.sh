@@ -6,7 +6,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-[ -f 003_SuporteGis/bin/Debug/net48/SuporteGis.exe ] || ./build.sh
+[ -f 003_SuporteGis/bin/Debug/net48/SuporteGis.exe ] && [ -f stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll ] || ./build.sh
 data=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; rm -rf "$data"' EXIT
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll --data "$data" --seed stubs/SqlServer/seed.sql &
