@@ -139,6 +139,7 @@ namespace SqlServerStandIn
         {
             string text = st.Text;
             string first = FirstWord(text);
+            bool print = first.Equals("PRINT", StringComparison.OrdinalIgnoreCase);
             Match m;
             if (first.Equals("SET", StringComparison.OrdinalIgnoreCase))
             {
@@ -174,7 +175,7 @@ namespace SqlServerStandIn
             }
 
             string sql = Rewrite(text, out bool sysdb, out bool sysobj);
-            if (first.Equals("PRINT", StringComparison.OrdinalIgnoreCase))
+            if (print)
                 sql = "SELECT " + Regex.Replace(sql, @"^\s*PRINT\s+", "", RegexOptions.IgnoreCase);
             if (sysdb) RefreshSysDatabases();
             if (sysobj) RefreshSysObjects();
@@ -194,7 +195,7 @@ namespace SqlServerStandIn
                             cmd.Parameters.Add(new SqliteParameter(p.ParameterName, p.Value));
                 using (SqliteDataReader r = cmd.ExecuteReader())
                 {
-                    if (first.Equals("PRINT", StringComparison.OrdinalIgnoreCase))
+                    if (print)
                     {
                         r.Read();
                         w.Message(false, 0, 0, Convert.ToString(r.GetValue(0), CultureInfo.InvariantCulture), st.Line);
@@ -464,18 +465,13 @@ namespace SqlServerStandIn
 
             void Cut(int end)
             {
-                string text = sql.Substring(start, end - start);
-                bool hasCode = Segments(text).Any(p => !p.Item1 && p.Item2.Trim().Length > 0);
-                if (hasCode)
+                List<Tuple<bool, string>> parts = Segments(sql.Substring(start, end - start));
+                int firstCode = parts.FindIndex(p => !p.Item1 && p.Item2.Trim().Length > 0);
+                if (firstCode >= 0)
                 {
-                    int lead = 0;
-                    foreach (Tuple<bool, string> p in Segments(text))
-                    {
-                        if (!p.Item1 && p.Item2.Trim().Length > 0) { lead += p.Item2.Length - p.Item2.TrimStart().Length; break; }
-                        lead += p.Item2.Length;
-                    }
+                    int lead = parts.Take(firstCode).Sum(p => p.Item2.Length) + parts[firstCode].Item2.Length - parts[firstCode].Item2.TrimStart().Length;
                     int line = 1 + sql.Take(start + lead).Count(ch => ch == '\n');
-                    string code = string.Concat(Segments(text).Select(p => p.Item1 && p.Item2.StartsWith("--") ? "" : p.Item2));
+                    string code = string.Concat(parts.Select(p => p.Item1 && p.Item2.StartsWith("--") ? "" : p.Item2));
                     list.Add(new Statement { Text = code.Trim(), Line = line });
                 }
                 firstWord = previousWord = null;
