@@ -60,7 +60,7 @@ namespace ActualizadorGis
 			var hbrRoot = new HReportElement();
 			hbrRoot.AddChild(HReportBlockTypes.ul, Descricao)
 				.AddChild(HReportBlockTypes.li)
-				.AppendText(HReportTextTypes.none, ExecutionResultInfo.Result == TasqueResultEnum.Falhou ? HReportStyles.text_error : HReportStyles.none, ExecutionResultInfo.ToString())
+				.AppendText(HReportTextTypes.span, ExecutionResultInfo.Result == TasqueResultEnum.Falhou ? HReportStyles.text_error : HReportStyles.none, ExecutionResultInfo.ToString())
 				.AppendText(String.Format(" [{0:n}]", ExecutionResultInfo.Tempo.TotalSeconds));
 			return hbrRoot;
 		}

@@ -62,11 +62,7 @@ namespace SuporteGis {
                 Application.Run(new FormPrincipal());
             }
 
-            try {
-                Puff();
-            } catch (Exception ex) {
-                ExceptionHandler.Mostrar(ex);
-            }
+            Puff();
         }
 
         private static void Puff() {

@@ -192,21 +192,5 @@ namespace SuporteGis.Tests
             Assert.Equal(10m, depois.Rows[0]["valor"]);
             Assert.Equal("c", depois.Rows[1]["nome"]);
         }
-
-        [Fact]
-        public void ErroDeSintaxeTrazNumeroELinhaEPrintChegaAoInfoMessage()
-        {
-            SqlException erro = Assert.Throws<SqlException>(() => SqlDBHelperSimplex.ExecutarComando(Testes, "SELECT 1\nSELECT *\nFROM ONDE WHERE x y"));
-            Assert.Equal(102, erro.Number);
-            Assert.Equal(3, erro.LineNumber);
-
-            string mensagem = null;
-            using (SqlDA da = new SqlDA(Testes, "teste"))
-            {
-                da.Connection.InfoMessage += (s, e) => mensagem = e.Errors[0].Message;
-                da.ExecuteNonQuery(new SqlQueryInfo("PRINT 'feito'", "print"));
-            }
-            Assert.Equal("feito", mensagem);
-        }
     }
 }

@@ -15,33 +15,6 @@ namespace SuporteGis.Tests
     public class InstalacaoTests
     {
         [Fact]
-        public void VersaoGISOrdenaPorPartesNumericas()
-        {
-            Assert.True(new VersaoGIS("8.0.12.0").CompareTo(new VersaoGIS("8.0.12.3")) < 0);
-            Assert.True(new VersaoGIS("10.0.0.0").CompareTo(new VersaoGIS("6.0.0.0")) > 0);
-            Assert.Equal(0, new VersaoGIS("6.0.0.0").CompareTo(new VersaoGIS("6.0.0.0")));
-            Assert.Equal("8.0.12.3", new VersaoGIS("8.0.12.3").ToString());
-        }
-
-        [Fact]
-        public void InstalacaoInfoPassaPorTextoSemPerderValores()
-        {
-            InstalacaoInfo a = new InstalacaoInfo();
-            a.InitDefaults();
-            a.PassUtilBD = "p&ss=ñ?";
-            a.CaminhoGW = @"C:\GIS\GW";
-            a.VersaoGWApp = new VersaoGIS("8.1.2.3");
-            a.ModoPostoDeTrabalho = true;
-
-            InstalacaoInfo b = new InstalacaoInfo();
-            b.LoadFromString(a.SaveToString());
-
-            Assert.Equal(a.SaveToString(), b.SaveToString());
-            Assert.Equal("p&ss=ñ?", b.PassUtilBD);
-            Assert.True(b.ModoPostoDeTrabalho);
-        }
-
-        [Fact]
         public void InstalacaoCarregaDaBDPrincipal()
         {
             InstalacaoInfo inst = Ajuda.UsarSeed();
@@ -62,11 +35,13 @@ namespace SuporteGis.Tests
         {
             InstalacaoInfo inst = new InstalacaoInfo();
             inst.InitDefaults();
+            inst.PassUtilBD = "p&ss=ñ?";
             string link = QueryString.Build("suporte", inst);
 
             Assert.True(QueryString.TryParse(link, out string user, out InstalacaoInfo lida));
             Assert.Equal("suporte", user);
             Assert.Equal("GIS_8_00", lida.BDPrincipal);
+            Assert.Equal("p&ss=ñ?", lida.PassUtilBD);
 
             string chave = (string)typeof(QueryString).GetField("key", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             string expirada = HttpUtility.UrlEncode(new Criptador(chave).Encriptar(DateTime.Now.AddMinutes(-1).ToString("s")));

@@ -81,6 +81,7 @@ namespace SuporteGis.Tests
         public void RelatorioDoResultadoMostraCadaTarefa()
         {
             TasqueListGenerica lista = new TasqueListGenerica("Actualizar");
+            lista.AddTasque(new TarefaFixa("Ler", TasqueResultEnum.Sucesso), true);
             lista.AddTasque(new TarefaFixa("Copiar", TasqueResultEnum.Falhou), true);
             lista.Executar(new Propriedades(), TasqueExecutionModeEnum.Executar);
             HReport report = new HReport("r", Encoding.UTF8);
@@ -90,7 +91,8 @@ namespace SuporteGis.Tests
 
             Assert.Contains("<ul>Actualizar", html);
             Assert.Contains("<ul>Copiar", html);
-            Assert.Contains("Falhou: correu mal", html);
+            Assert.Contains("<span class=\"text_error\">Falhou: correu mal</span>", html);
+            Assert.Contains("<span>Sucesso</span>", html);
             Assert.Contains("ConcluiuComErros", html);
         }
 
