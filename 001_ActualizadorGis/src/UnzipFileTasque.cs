@@ -110,8 +110,9 @@ namespace ActualizadorGis
 					log = string.Format("A pasta {0} não existe.", _pastaDestino);
 					return TasqueResultEnum.Falhou;
 				}
-				// An empty property name turns off publishing the file list.
-				if (_propertyListaFicheiros.Length > 0)
+				// An empty property name, or the placeholder that Executar passes over, turns off
+				// publishing the file list.
+				if (_propertyListaFicheiros.Length > 0 && !_propertyListaFicheiros.Equals(DEFAULT_PROPERTYLISTAFICHEIROS))
 				{
 					if (!executionInfo.IsProperty(_propertyListaFicheiros))
 					{

@@ -121,7 +121,7 @@ namespace NorviTro
                     return Ado.DataTypeEnum.adDate;
 
                 case "System.Decimal":
-                    return Ado.DataTypeEnum.adCurrency;
+                    return Ado.DataTypeEnum.adDecimal;
 
                 case "System.Double":
                     return Ado.DataTypeEnum.adDouble;

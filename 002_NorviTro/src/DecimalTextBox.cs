@@ -328,7 +328,7 @@ namespace NorviTro
         {
             String novoTexto = "";
             if (valor != 0)
-                novoTexto = valor.ToString();
+                novoTexto = decimal.Round(valor, numDecimais).ToString();
             if (base.Text != novoTexto)
             {
                 supressOnTextChange = true;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Xml;
 using System.Text.RegularExpressions;
 
@@ -220,12 +221,12 @@ namespace NorviTro
             }
             HReportElement hrel = new HReportElement(append, "", styles);
 
-            // URL conversion makes a raw child. Because of this, the text is not escaped at all:
-            // any < or & in texto reaches the HTML unchanged.
+            // URL conversion makes a raw child, so the text is HTML-encoded before the links are
+            // added: any < or & in texto reaches the HTML as an entity.
             if ((textType != HReportTextTypes.raw) && ConvertTextURLsToLinks)
             {
                 HReportElement temp = new HReportElement("", "", HReportStyles.none);
-                temp.AppendText(HReportTextTypes.raw, rgURLConverter.Replace(texto, @"<a href=""$0"" target=""_blank"">$0</a>"));
+                temp.AppendText(HReportTextTypes.raw, rgURLConverter.Replace(WebUtility.HtmlEncode(texto), @"<a href=""$0"" target=""_blank"">$0</a>"));
                 hrel.AddChild(temp);
             }
             else
@@ -286,9 +287,8 @@ namespace NorviTro
             {
                 texto = link;
             }
-            // Written raw, with the values inserted as they are. A quote in link closes the href
-            // early.
-            return AppendText(HReportTextTypes.raw, string.Format("<a href='{0}' target='_blank'>{1}</a>", link, texto));
+            // Written raw, with the values HTML-encoded, so a quote in link cannot close the href.
+            return AppendText(HReportTextTypes.raw, string.Format("<a href='{0}' target='_blank'>{1}</a>", WebUtility.HtmlEncode(link), WebUtility.HtmlEncode(texto)));
         }
 
         /// <summary>

@@ -82,8 +82,10 @@ namespace NorviTro
             {
                 form.ElementoAtivoId = idSection;
             }
-            // Modal: returns only when the viewer is closed.
+            // Modal: returns only when the viewer is closed. A closed modal form is not disposed
+            // by Close, so it is disposed here.
             form.ShowDialog();
+            form.Dispose();
         }
 
         private void HReportForm_Shown(object sender, EventArgs e)

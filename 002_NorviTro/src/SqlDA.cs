@@ -218,6 +218,9 @@ namespace NorviTro
                 }
 
                 _transaction.Commit();
+                // Cleared only after a successful Commit; when Commit throws, the caller's
+                // RollbackTransaction still finds the transaction and clears it.
+                _transaction = null;
             }
             catch (SqlException e)
             {
@@ -225,12 +228,6 @@ namespace NorviTro
                 e.Data["CONN"] = _connInfo.GetConnectionSemPassword();
                 e.Data["SqlDA ID"] = _id;
                 throw;
-            }
-            finally
-            {
-                // Cleared even when Commit throws, so the instance can start a new transaction
-                // afterwards.
-                _transaction = null;
             }
         }
 
@@ -382,8 +379,7 @@ namespace NorviTro
             {
                 if (needCommit)
                 {
-                    // Only a transaction opened here is rolled back; other exception types leave
-                    // it open until Dispose rolls it back.
+                    // Only a transaction opened here is rolled back.
                     RollbackTransaction();
                 }
                 //Adiciona informação de id + connection string + query a excepção
@@ -391,6 +387,15 @@ namespace NorviTro
                 e.Data["SqlDA ID"] = _id;
                 e.Data["sqi"] = sqi.ToString();
                 e.Data["query"] = sqi.GetQueryAndParameters();
+                throw;
+            }
+            catch
+            {
+                // Any other exception also rolls back the transaction opened here.
+                if (needCommit)
+                {
+                    RollbackTransaction();
+                }
                 throw;
             }
             finally
@@ -409,10 +414,19 @@ namespace NorviTro
         /// <returns>A última primary key inserida</returns>
         public int ExecuteInsert(SqlQueryInfo sqi)
         {
-            // Modifies the caller's command in place, so running the same SqlQueryInfo again
-            // appends SELECT @@IDENTITY a second time.
-            sqi.Command.CommandText += ";SELECT @@IDENTITY";
-            object last_id = this.ExecuteScalar(sqi, -1);
+            // SCOPE_IDENTITY is the key of this insert, not of an insert made by a trigger. The
+            // caller's command text is put back afterwards.
+            string commandText = sqi.Command.CommandText;
+            sqi.Command.CommandText += ";SELECT SCOPE_IDENTITY()";
+            object last_id;
+            try
+            {
+                last_id = this.ExecuteScalar(sqi, -1);
+            }
+            finally
+            {
+                sqi.Command.CommandText = commandText;
+            }
             // Returns -1 when the batch yields no identity; an identity above Int32.MaxValue
             // throws OverflowException.
             return Convert.ToInt32(last_id);
@@ -646,6 +660,15 @@ namespace NorviTro
                 e.Data["DataTable"] = tableName;
                 throw;
             }
+            catch
+            {
+                // Any other exception also rolls back the transaction opened here.
+                if (needCommit)
+                {
+                    this.RollbackTransaction();
+                }
+                throw;
+            }
             finally
             {
                 timer.Stop();
@@ -729,9 +752,8 @@ namespace NorviTro
 
         public override string ToString()
         {
-            // Shows only the Seconds and Milliseconds components, so 1 min 2.5 s prints as
-            // "2.500".
-            return String.Format("[TimeSpan={0}.{1:000}]", diff.Seconds, diff.Milliseconds);
+            // Whole seconds, minutes included, and milliseconds: 1 min 2.5 s prints as "62.500".
+            return String.Format("[TimeSpan={0}.{1:000}]", (int)diff.TotalSeconds, diff.Milliseconds);
         }
     }
 }

@@ -127,8 +127,8 @@ namespace NorviTro
         {
             using (SqlDA da = new SqlDA(connInfo, "SqlDBHelperSimplex"))
             {
-                // The command text is extended with SELECT @@IDENTITY; with no identity produced
-                // the result is DBNull and the call returns -1.
+                // The command text is extended with SELECT SCOPE_IDENTITY(); with no identity
+                // produced the result is DBNull and the call returns -1.
                 return da.ExecuteInsert(new SqlQueryInfo(comando, "ExecutarInsert"));
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Linq;
 
 namespace NorviTro
 {
@@ -128,21 +129,24 @@ namespace NorviTro
         private void _adapter_RowUpdated(object sender, SqlRowUpdatedEventArgs e)
         {
             // Only successful inserts into a table with a single, writable key column get their
-            // generated key copied back into the row.
+            // generated key copied back into the row. A key that the insert itself wrote (the
+            // column is not an identity) was given by the caller and stays as it is.
             if ((e.Status == UpdateStatus.Continue) &&
                 (e.StatementType == StatementType.Insert) &&
                 (e.Row.Table.PrimaryKey.Length == 1) &&
-                !e.Row.Table.PrimaryKey[0].ReadOnly)
+                !e.Row.Table.PrimaryKey[0].ReadOnly &&
+                !e.Command.Parameters.Cast<SqlParameter>().Any(p => p.SourceColumn == e.Row.Table.PrimaryKey[0].ColumnName))
             {
                 //Obter o último valor inserido para a coluna de auto-incremento.
                 //WARNING: verificar que a tabela tem a auto incremento
 
                 //É feito no comando, c/Transaction, e no mesmo SQL, o retorno da 1º coluna da 1º linha
-                SqlCommand selIdentCmd = new SqlCommand("SELECT @@IDENTITY", e.Command.Connection, e.Command.Transaction);
-                // Uses the insert's own connection and transaction so that @@IDENTITY sees the
-                // insert that just ran; an insert with no identity yields DBNull, which
-                // Convert.ToInt32 turns into 0.
-                e.Row[e.Row.Table.PrimaryKey[0].ColumnName] = Convert.ToInt32(selIdentCmd.ExecuteScalar());
+                using (SqlCommand selIdentCmd = new SqlCommand("SELECT @@IDENTITY", e.Command.Connection, e.Command.Transaction))
+                {
+                    // Uses the insert's own connection and transaction so that @@IDENTITY sees the
+                    // insert that just ran.
+                    e.Row[e.Row.Table.PrimaryKey[0].ColumnName] = Convert.ToInt32(selIdentCmd.ExecuteScalar());
+                }
             }
         }
     }

@@ -47,14 +47,18 @@ namespace NorviTro
             {
                 bool isWow64;
 
+                // A 64-bit process only runs on a 64-bit OS.
+                if (IntPtr.Size == 8)
+                {
+                    return true;
+                }
                 // Checks that the export exists first, since calling a missing entry point throws
                 // EntryPointNotFoundException.
                 if (DoesWin32MethodExist("kernel32.dll", "IsWow64Process"))
                 {
                     if (IsWow64Process(GetCurrentProcess(), out isWow64))
                     {
-                        // True only for a 32-bit process under WOW64; a 64-bit process gets false
-                        // here even on a 64-bit OS.
+                        // True for a 32-bit process under WOW64, that is on a 64-bit OS.
                         return isWow64;
                     }
                 }

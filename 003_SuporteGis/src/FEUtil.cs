@@ -20,7 +20,7 @@ namespace SuporteGis {
             nomeDaBD = "";
 
             DataTable dt = null;
-            string sql1 = "SELECT name FROM master..sysdatabases WHERE name LIKE '%_FE'";
+            string sql1 = "SELECT name FROM master..sysdatabases WHERE name LIKE '%\\_FE' ESCAPE '\\'";
             using (MostraProgressoForm f = new MostraProgressoForm(owner)) {
                 f.AppendMensagem("A obter lista de bases de dados.");
                 dt = Queries.ExecutarGenerico(sql1);
@@ -37,9 +37,10 @@ namespace SuporteGis {
             DataRow dr = dt.Rows[0];
             if (dt.Rows.Count > 1) {
                 dr = null;
-                FormDataTablePicker frm = new FormDataTablePicker(dt, "name");
-                frm.ShowDialog();
-                dr = frm.DataRowEscolha;
+                using (FormDataTablePicker frm = new FormDataTablePicker(dt, "name")) {
+                    frm.ShowDialog();
+                    dr = frm.DataRowEscolha;
+                }
             }
 
             if (dr == null) {

@@ -1105,9 +1105,9 @@ namespace SuporteGis
 		private void componentServicesToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			Process proc = Process.Start(@"DCOMCNFG.EXE");
-			// Waits at most one second for the tool before its exit code is read.
+			// Waits at most one second for the tool; its exit code is read only if it has ended.
 			proc.WaitForExit(1000);
-			if (proc.ExitCode != 0)
+			if (proc.HasExited && proc.ExitCode != 0)
 			{
 				System.Windows.Forms.MessageBox.Show("Não foi possível abrir o Component Services", Properties.Resources.TituloAplicacao, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 			}
@@ -1190,16 +1190,18 @@ namespace SuporteGis
 
 		private void escolheCarteira()
 		{
-			FormDataTablePicker fdp = new FormDataTablePicker(Program.InstInfo.Carteiras, "nome");
-			fdp.ShowDialog(this);
-			// A null choice means the picker was closed without a selection. The current portfolio
-			// and the grid state stay as they are.
-			if (fdp.DataRowEscolha != null)
+			using (FormDataTablePicker fdp = new FormDataTablePicker(Program.InstInfo.Carteiras, "nome"))
 			{
-				drCarteiraActual = fdp.DataRowEscolha;
-				updateLabelCarteira();
-				// The previous result belongs to the old portfolio, so the grid is marked stale.
-				updateStatusGrelha(false);
+				fdp.ShowDialog(this);
+				// A null choice means the picker was closed without a selection. The current
+				// portfolio and the grid state stay as they are.
+				if (fdp.DataRowEscolha != null)
+				{
+					drCarteiraActual = fdp.DataRowEscolha;
+					updateLabelCarteira();
+					// The previous result belongs to the old portfolio, so the grid is marked stale.
+					updateStatusGrelha(false);
+				}
 			}
 		}
 

@@ -27,6 +27,9 @@ namespace SuporteGis {
 
                     da.CommandTimeout = 600;
 
+                    // A GO on the first or the last line is a separator too.
+                    if (texto.StartsWith("GO" + Environment.NewLine)) texto = Environment.NewLine + texto;
+                    if (texto.EndsWith(Environment.NewLine + "GO")) texto += Environment.NewLine;
                     if (texto.Contains(Environment.NewLine + "GO" + Environment.NewLine)) {
                         string[] separador = texto.Split(new string[] { Environment.NewLine + "GO" + Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                         foreach (string theText in separador) {

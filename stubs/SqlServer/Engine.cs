@@ -357,7 +357,7 @@ namespace SqlServerStandIn
                 s = Regex.Replace(s, @"\b(\w+)\.\.(\w+)\b", mm => Qualify(mm.Groups[1].Value, mm.Groups[2].Value));
                 if (Regex.IsMatch(s, @"\bsys(objects|indexes)\b", RegexOptions.IgnoreCase)) needSysobj = true;
                 s = Regex.Replace(s, @"@@ROWCOUNT\b", lastRowCount.ToString(CultureInfo.InvariantCulture), RegexOptions.IgnoreCase);
-                s = Regex.Replace(s, @"@@IDENTITY\b", "last_insert_rowid()", RegexOptions.IgnoreCase);
+                s = Regex.Replace(s, @"@@IDENTITY\b|\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
                 s = Regex.Replace(s, @"@@TRANCOUNT\b", inTransaction || pendingBegin ? "1" : "0", RegexOptions.IgnoreCase);
                 s = Regex.Replace(s, @"@@SERVERNAME\b", "'" + Environment.MachineName + "'", RegexOptions.IgnoreCase);
                 s = Regex.Replace(s, @"@@VERSION\b", "'Microsoft SQL Server stand-in (SQLite ' || sqlite_version() || ')'", RegexOptions.IgnoreCase);

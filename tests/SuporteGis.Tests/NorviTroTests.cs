@@ -27,6 +27,9 @@ namespace SuporteGis.Tests
             HReportTableRecord registo = new HReportTableRecord("", "", 4);
             registo.AddRow().AppendLabel("Versão:").AppendValue(true);
             seccao.AddChild(registo);
+            HReportElement ajuda = seccao.AddChild(HReportBlockTypes.p);
+            ajuda.ConvertTextURLsToLinks = true;
+            ajuda.AppendText("Prémio < 10 & ver http://gis.pt/ajuda").AppendLink("http://gis.pt/?a=1&b=2", "Termos & condições");
 
             string html = report.GetHTML();
 
@@ -39,6 +42,9 @@ namespace SuporteGis.Tests
             Assert.Equal("copy_to_clipBoard('table_contratos')", doc.SelectSingleNode("//caption/span/a/@onclick").Value);
             Assert.Equal("Sim", doc.SelectSingleNode("//div[@class='hreport_tablerecord']//td[2]").InnerText);
             Assert.Equal("2", doc.SelectSingleNode("//div[@class='hreport_tablerecord']//td[3]/@colspan").Value);
+            Assert.Equal("Prémio < 10 & ver http://gis.pt/ajudaTermos & condições", doc.SelectSingleNode("//p[a]").InnerText);
+            Assert.Equal("http://gis.pt/ajuda", doc.SelectSingleNode("(//p/a)[1]/@href").Value);
+            Assert.Equal("http://gis.pt/?a=1&b=2", doc.SelectSingleNode("(//p/a)[2]/@href").Value);
             Assert.Contains("function hreport_toggleSection(controlId, contentId)", html);
             Assert.Contains("function copy_to_clipBoard(tableId)", html);
             Assert.Contains(".hreport_sectiontitle", html);
@@ -73,6 +79,8 @@ namespace SuporteGis.Tests
             }
 
             public void Limpar() { SetText(""); }
+
+            public void Entrar() { OnEnter(EventArgs.Empty); }
         }
 
         [Fact]
@@ -95,6 +103,9 @@ namespace SuporteGis.Tests
                 Assert.Equal('\0', caixa.Tecla('7'));
                 Assert.Equal('\0', caixa.Tecla('x'));
                 Assert.Equal(1.25m, visto);
+                Caixa daBD = new Caixa { Valor = 1.23456m };
+                daBD.Entrar();
+                Assert.Equal("1,23", daBD.Text);
                 caixa.AceitaNegativos = true;
                 caixa.Limpar();
                 Assert.Equal('-', caixa.Tecla('-'));
@@ -124,7 +135,8 @@ namespace SuporteGis.Tests
             Assert.Equal(2, rs.RecordCount);
             Assert.Equal(ADODB.DataTypeEnum.adInteger, rs.Fields[0].Type);
             Assert.Equal(ADODB.DataTypeEnum.adLongVarChar, rs.Fields[1].Type);
-            Assert.Equal(ADODB.DataTypeEnum.adCurrency, rs.Fields[2].Type);
+            Assert.Equal(ADODB.DataTypeEnum.adDecimal, rs.Fields[2].Type);
+            Assert.Equal(7, rs.Fields[2].NumericScale);
             Assert.Equal(2, rs.Fields[0].Value);
             Assert.Equal(DBNull.Value, rs.Fields[1].Value);
         }
@@ -171,6 +183,15 @@ namespace SuporteGis.Tests
             Assert.Equal(2, erro.LineNumber);
             Assert.Equal(2L, Convert.ToInt64(SqlDBHelperSimplex.GetScalar(Testes, "SELECT COUNT(*) FROM " + t, 0)));
             Assert.NotNull(erro.Data["query"]);
+
+            using (SqlDA da = new SqlDA(Testes, "teste"))
+            {
+                SqlQueryInfo semData = new SqlQueryInfo("INSERT INTO " + t + " (nome, data) VALUES ('d', @data)", "teste");
+                semData.Command.Parameters.Add("@data", SqlDbType.DateTime).Value = DateTime.MinValue;
+                Assert.ThrowsAny<Exception>(() => da.ExecuteNonQuery(semData));
+                da.ExecuteNonQuery(new SqlQueryInfo("INSERT INTO " + t + " (nome) VALUES ('e')", "teste"));
+            }
+            Assert.Equal(3L, Convert.ToInt64(SqlDBHelperSimplex.GetScalar(Testes, "SELECT COUNT(*) FROM " + t, 0)));
         }
 
         [Fact]
@@ -191,6 +212,13 @@ namespace SuporteGis.Tests
             Assert.Equal(2, depois.Rows.Count);
             Assert.Equal(10m, depois.Rows[0]["valor"]);
             Assert.Equal("c", depois.Rows[1]["nome"]);
+
+            string codigos = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            SqlDBHelperSimplex.ExecutarComando(Testes, "CREATE TABLE " + codigos + " (codigo int PRIMARY KEY, nome nvarchar(50))");
+            DataTable dc = SqlDBHelperSimplex.GetQuery(Testes, "SELECT * FROM " + codigos, "codigo");
+            DataRow escolhido = dc.Rows.Add(50, "d");
+            SqlDBHelperSimplex.GravarDataTable(Testes, dc, "SELECT * FROM " + codigos, true);
+            Assert.Equal(50, escolhido["codigo"]);
         }
     }
 }

@@ -85,6 +85,7 @@ namespace SuporteGis.Tests
             DataTable dt = Queries.Executar("SELECT 1 AS a" + Environment.NewLine + "GO" + Environment.NewLine + "SELECT numero FROM RECIBO ORDER BY numero", Carteira(1));
             Assert.Equal("numero", dt.Columns[0].ColumnName);
             Assert.Equal("R2001", dt.Rows[0][0]);
+            Assert.Equal("a", Queries.Executar("GO" + Environment.NewLine + "SELECT 1 AS a" + Environment.NewLine + "GO", Carteira(1)).Columns[0].ColumnName);
 
             DataTable mensagens = Queries.Executar("PRINT 'um'" + Environment.NewLine + "PRINT 'dois'", Carteira(0));
             // Mono's SqlClient repeats the text of its message list in e.Message, hence the first line only.

@@ -164,6 +164,7 @@ namespace SuporteGis.Tests
             Assert.Equal(TasqueResultEnum.Falhou, tarefa.Executar(props, TasqueExecutionModeEnum.Verificar));
             Directory.CreateDirectory(destino);
             Assert.Equal(TasqueResultEnum.Falhou, tarefa.Executar(props, TasqueExecutionModeEnum.Verificar));
+            Assert.Equal(TasqueResultEnum.Sucesso, new UnzipFileTasque(zip, destino).Executar(props, TasqueExecutionModeEnum.Verificar));
             props.PutPropertyValue("FICHEIROS", new List<string>());
             Assert.Equal(TasqueResultEnum.Sucesso, tarefa.Executar(props, TasqueExecutionModeEnum.Verificar));
             Assert.Equal(TasqueResultEnum.Sucesso, tarefa.Executar(props, TasqueExecutionModeEnum.Executar));
