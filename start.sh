@@ -6,11 +6,11 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-[ -f 003_SuporteGis/bin/Debug/net48/SuporteGis.exe ] && [ -f stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll ] || ./build.sh
+[ -f SuporteGis/bin/Debug/net48/SuporteGis.exe ] && [ -f stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll ] || ./build.sh
 data=$(mktemp -d)
 trap 'kill $(jobs -p) 2>/dev/null; rm -rf "$data"' EXIT
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServerStandIn.dll --data "$data" --seed stubs/SqlServer/seed.sql &
 python3 -m http.server 8000 --bind 127.0.0.1 --directory stubs/web >/dev/null 2>&1 &
 for _ in $(seq 50); do (echo > /dev/tcp/127.0.0.1/1433) 2>/dev/null && break; sleep 0.2; done
-cd 003_SuporteGis/bin/Debug/net48
+cd SuporteGis/bin/Debug/net48
 mono SuporteGis.exe "$@"
