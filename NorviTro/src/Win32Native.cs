@@ -35,9 +35,9 @@ namespace NorviTro
                 return false;
             }
             // GetProcAddress takes only ANSI names, hence CharSet.Ansi on its declaration.
-            IntPtr civetsProcAddress = GetProcAddress(hModule, methodName);
+            IntPtr procAddress = GetProcAddress(hModule, methodName);
 
-            return civetsProcAddress != IntPtr.Zero;
+            return procAddress != IntPtr.Zero;
         }
 
         // Called to determine whether the OS is 64 bit.
