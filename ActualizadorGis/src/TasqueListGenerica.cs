@@ -59,7 +59,7 @@ namespace ActualizadorGis
             tk.IgnorarSeDerErro = ignorarSeDerErro;
             tk.ExecutarTarefa = executarTarefa;
             tk.ParentTasque = this;
-            listaTasques.Add((ITasque)tk);
+            listaTasques.Add(tk);
         }
 
         protected override void DefinirParametrosAntesDeExecutar(ITasqueExecutionInfo executionInfo, TasqueExecutionModeEnum executionMode)

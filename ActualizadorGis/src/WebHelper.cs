@@ -41,8 +41,7 @@ namespace ActualizadorGis
 			byte[] data = wc.DownloadData(url);
 			// The bytes are decoded with the machine's ANSI code page, so non-ASCII text depends
 			// on the system locale.
-			var result = Encoding.Default.GetString(data);
-			return result;
+			return Encoding.Default.GetString(data);
 		}
 
 		public static string[] DownloadDataAsStringArray(string url, string[] separadores)

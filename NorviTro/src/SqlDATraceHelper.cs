@@ -28,10 +28,9 @@ namespace NorviTro
 
         public void Error(string format, params object[] args)
         {
-            // Environment.NewLine is never null, so the ?? has no effect here.
-            traceSource.TraceEvent(TraceEventType.Error, 0, Environment.NewLine ?? "");
+            traceSource.TraceEvent(TraceEventType.Error, 0, Environment.NewLine);
             traceSource.TraceEvent(TraceEventType.Error, 0, "--" + _sqlDAId + format, args);
-            traceSource.TraceEvent(TraceEventType.Error, 0, Environment.NewLine ?? "");
+            traceSource.TraceEvent(TraceEventType.Error, 0, Environment.NewLine);
             // Close flushes and closes the listeners after each event group;
             // TextWriterTraceListener reopens its file on the next write.
             traceSource.Close();

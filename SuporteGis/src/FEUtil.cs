@@ -28,7 +28,7 @@ namespace SuporteGis {
 
 
             if (dt == null || dt.Rows.Count == 0) {
-                MessageBox.Show(String.Format("Não foi possível obter a lista de base de dados do FE."),
+                MessageBox.Show("Não foi possível obter a lista de base de dados do FE.",
                     Properties.Resources.TituloAplicacao, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
@@ -44,7 +44,7 @@ namespace SuporteGis {
             }
 
             if (dr == null) {
-                MessageBox.Show(String.Format("Não foi escolhida a BD do FE, não é possível continuar."),
+                MessageBox.Show("Não foi escolhida a BD do FE, não é possível continuar.",
                     Properties.Resources.TituloAplicacao, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;                
             }
