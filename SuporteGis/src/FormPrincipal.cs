@@ -257,7 +257,7 @@ namespace SuporteGis
 			this.manualToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)(System.Windows.Forms.Keys.F1));
 			this.manualToolStripMenuItem.Size = new System.Drawing.Size(199, 22);
 			this.manualToolStripMenuItem.Text = "Manual do &utilizador";
-			this.manualToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
+			this.manualToolStripMenuItem.Click += new System.EventHandler(this.manualToolStripMenuItem_Click);
 			// 
 			// toolStripSeparator4
 			// 
@@ -1011,7 +1011,7 @@ namespace SuporteGis
 		#endregion
 
 		#region Menu Opções
-		private void toolStripMenuItem1_Click(object sender, EventArgs e)
+		private void manualToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			try
 			{
